@@ -66,7 +66,7 @@ public class HudScript : MonoBehaviour
         return Constants.Selected_Level;
     }
 
-    private GameObject fireButtons;
+    public GameObject fireButtons;
 
     public void setLevelOver() {
         levelOver = true;

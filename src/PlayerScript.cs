@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class PlayerScript : MonoBehaviour
+{
+    public static event Action OnGameOver;
+}
