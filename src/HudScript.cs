@@ -121,11 +121,11 @@ public class HudScript : MonoBehaviour
 
     public void onHealthPicked(int val) {
         HealthController hc = GameObject.FindGameObjectWithTag(Constants.TANK3D_TAG_PLAYER).GetComponent<HealthController>();
-        // No health is added at zero health or when health is full. A pickup can push health above
-        // TotalHealth, because the addition is not capped.
+        // No health is added at zero health or when health is full, and a pickup raises health
+        // up to TotalHealth at most.
         if (hc.health != 0 && hc.health < hc.TotalHealth)
         {
-            hc.health += val;
+            hc.health = Mathf.Min(hc.health + val, hc.TotalHealth);
         }
         // The argument is a fraction of full health, and updateHealthBar turns it around because
         // the bar value is 1 minus that fraction.
@@ -137,9 +137,9 @@ public class HudScript : MonoBehaviour
 
     public void onTimePicked(int val) {
         TimeToComplete_Timer += val;
-        // The bar rate is rebuilt from the seconds left, not the full time. Picking up 10 with 20
-        // seconds left gives 1/30, so the current bar fill now lasts about 30 seconds.
-        rate = 1f / (TimeToComplete_Timer * 1f);
+        // The bar rate is rebuilt as what is left of the bar over the seconds left, so the bar and
+        // the timer end together.
+        rate = i_timerBar / TimeToComplete_Timer;
     }
 	
     public void onPlayerHit(float health, float MaxHealth) {
@@ -285,8 +285,9 @@ public class HudScript : MonoBehaviour
     public void gameOver()
     {
         playerLoose.Play();
-        // This handler is added again on every call and never removed, so a second game over in
-        // the same scene shows the fail screen once per subscription.
+        // The handler is removed before it is added, so it is subscribed once and each ad close
+        // shows the fail screen once, even after a second game over in the same scene.
+        GetComponent<ShowTapdaq>().onAdClose -= showGameoverAfterDelay2;
         GetComponent<ShowTapdaq>().onAdClose +=  showGameoverAfterDelay2;
         GetComponent<ShowTapdaq>().ShowTapDaqAd();
         // When the interstitial is not loaded, the fail screen is started here; when it is loaded,
@@ -444,6 +445,7 @@ public class HudScript : MonoBehaviour
         // This is stored for ShowLevelCompleteFailScreen, because the onAdClose callback takes no
         // arguments.
         Is_Escapelevel = isescapelevel;
+        GetComponent<ShowTapdaq>().onAdClose -= ShowLevelCompleteFailScreen;
         GetComponent<ShowTapdaq>().onAdClose +=  ShowLevelCompleteFailScreen;
         GetComponent<ShowTapdaq>().ShowTapDaqAd(); 
         if (!GetComponent<ShowTapdaq>().tapdaqManager.PH2_Ad.isloaded)
