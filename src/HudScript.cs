@@ -285,6 +285,8 @@ public class HudScript : MonoBehaviour
     public void gameOver()
     {
         playerLoose.Play();
+        // A loss ends the mission timer, so its zero check cannot run gameOver a second time.
+        StopCoroutine("startTimer");
         // The handler is removed before it is added, so it is subscribed once and each ad close
         // shows the fail screen once, even after a second game over in the same scene.
         GetComponent<ShowTapdaq>().onAdClose -= showGameoverAfterDelay2;
@@ -394,7 +396,7 @@ public class HudScript : MonoBehaviour
         if (Constants.SelectedGameMode != Constants.GAME_MODE.SURVIVAL)
         {
             StartCoroutine(TimerProgress());
-            StartCoroutine(startTimer());
+            StartCoroutine("startTimer");
         }
     }
 

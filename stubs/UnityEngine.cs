@@ -117,6 +117,8 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName) => StartCoroutine((IEnumerator)GetType().GetMethod(methodName, Engine.AnyMethod).Invoke(this, null));
 
+        public void StopCoroutine(string methodName) => Engine.coroutines.RemoveAll(c => c.owner == this && c.routine.GetType().Name.StartsWith("<" + methodName + ">"));
+
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
     }
 

@@ -187,8 +187,13 @@ public class JobTests
         HudScript hud = Play();
         hud.onPlayerHit(25, 100);
         Assert.Equal(0.75f, hud.healthBar.Value);
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
         hud.onPlayerHit(0, 100);
         Assert.True(hud.playerLoose.isPlaying);
+        // A death before the timer ends shows the fail screen once, not again at 00:00.
+        Engine.Run(90);
+        Assert.Equal(2, log.ToString().Split("event ESCAPEMission1:Fail").Length);
         Engine.Reset();
         hud = Play(Constants.GAME_MODE.SURVIVAL);
         PreferenceManager.setSurvivalMax(5);
