@@ -32,7 +32,7 @@ public class ExplosionScript : MonoBehaviour {
 		} else if (collision.gameObject.tag.Equals("BlockedDoor")) {
 			// Hides the door, then spawns the effect half a unit above its position.
 			collision.gameObject.SetActive (false);
-			GameObject ExplosionD1 = (GameObject)Instantiate (DoorExplosion, new Vector3 (collision.transform.position.x, collision.transform.position.y + 0.5f, collision.transform.position.z), Quaternion.identity);
+			Instantiate (DoorExplosion, new Vector3 (collision.transform.position.x, collision.transform.position.y + 0.5f, collision.transform.position.z), Quaternion.identity);
 		}
 	}
 

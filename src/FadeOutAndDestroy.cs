@@ -11,7 +11,7 @@ public class FadeOutAndDestroy : MonoBehaviour {
   private float offset = -1;
 
   void Start () {
-		target = GetComponent<TextMesh>() as TextMesh;
+		target = GetComponent<TextMesh>();
 		color = target.color;
 	}
 

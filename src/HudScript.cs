@@ -184,7 +184,7 @@ public class HudScript : MonoBehaviour
     {
         // With a rate of 1/timeToComplete, the clip width goes from 1 to 0 over timeToComplete
         // scaled seconds.
-        rate = 1f / (timeToComplete * 1f);
+        rate = 1f / timeToComplete;
         i_timerBar = 1;
         
             while (i_timerBar > 0)
@@ -334,7 +334,7 @@ public class HudScript : MonoBehaviour
         {
             yield return new WaitForSeconds(2f);
         }
-        levelFailComplete.gameObject.SetActive(true);
+        levelFailComplete.SetActive(true);
         GAManager.Instance.LogDesignEvent("SplashStart:MainMenuScreen:PlayButtonMainMenu:ModeScreen:" + Constants.Return_Game_Mode() + "Mission" + Constants.Selected_Level + ":Fail");
         GAManager.Instance.LogDesignEvent(Constants.Return_Game_Mode() + "Mission" + Constants.Selected_Level + ":Fail");
     }
@@ -484,7 +484,7 @@ public class HudScript : MonoBehaviour
             ShowLevelUpScreen(PreferenceManager.getXP_LEVEL());
             Constants.level = PreferenceManager.getXP_LEVEL();
         }
-        levelFailComplete.gameObject.SetActive(true);
+        levelFailComplete.SetActive(true);
     }
 
     void resetTimeScale()
@@ -504,7 +504,7 @@ public class HudScript : MonoBehaviour
     {
         LevelUp.MoveToPostion(1, false, 0, () =>
 		{
-			if (!(PreferenceManager.HasRatedUs))
+			if (!PreferenceManager.HasRatedUs)
 			{
 				// The rating prompt appears after the level-up screen closes, only at XP levels 2
 				// and 5, and only if the player has not already rated or declined.
