@@ -139,7 +139,7 @@ public class HudScript : MonoBehaviour
         TimeToComplete_Timer += val;
         // The bar rate is rebuilt as what is left of the bar over the seconds left, so the bar and
         // the timer end together.
-        rate = i_timerBar / TimeToComplete_Timer;
+        rate = timerBarWidth / TimeToComplete_Timer;
     }
 	
     public void onPlayerHit(float health, float MaxHealth) {
@@ -177,7 +177,7 @@ public class HudScript : MonoBehaviour
             gameOver();
         }
     }
-    private float i_timerBar;
+    private float timerBarWidth;
 
     // Only does this if not survival mode.
     IEnumerator TimerProgress()
@@ -185,12 +185,12 @@ public class HudScript : MonoBehaviour
         // With a rate of 1/timeToComplete, the clip width goes from 1 to 0 over timeToComplete
         // scaled seconds.
         rate = 1f / timeToComplete;
-        i_timerBar = 1;
+        timerBarWidth = 1;
         
-            while (i_timerBar > 0)
+            while (timerBarWidth > 0)
             {
-                i_timerBar -= Time.deltaTime * rate;
-                TimerSprite.ClipRect = new Rect(0, 0, i_timerBar, 1);
+                timerBarWidth -= Time.deltaTime * rate;
+                TimerSprite.ClipRect = new Rect(0, 0, timerBarWidth, 1);
                 yield return null;
             }
         
@@ -289,8 +289,8 @@ public class HudScript : MonoBehaviour
         StopCoroutine("startTimer");
         // The handler is removed before it is added, so it is subscribed once and each ad close
         // shows the fail screen once, even after a second game over in the same scene.
-        GetComponent<ShowTapdaq>().onAdClose -= showGameoverAfterDelay2;
-        GetComponent<ShowTapdaq>().onAdClose +=  showGameoverAfterDelay2;
+        GetComponent<ShowTapdaq>().onAdClose -= showGameoverScreen;
+        GetComponent<ShowTapdaq>().onAdClose +=  showGameoverScreen;
         GetComponent<ShowTapdaq>().ShowTapDaqAd();
         // When the interstitial is not loaded, the fail screen is started here; when it is loaded,
         // onAdClose starts it after the ad closes.
@@ -303,7 +303,7 @@ public class HudScript : MonoBehaviour
         Invoke("playermovementdisabled", 1f);
     }
 
-    private void showGameoverAfterDelay2()
+    private void showGameoverScreen()
     {
         StartCoroutine(showGameoverAfterDelay());
     }
